@@ -572,30 +572,26 @@ namespace abMessageTargetBase
             return writer.ToString();
         }
 
-        /// <summary>
-        /// The element name contains a space, which XmlTextWriter rejects as an invalid name, so
-        /// the caller gets an exception.
-        /// </summary>
         protected string _FormatErrorString(string sMessage)
         {
             System.IO.StringWriter writer = new System.IO.StringWriter();
             XmlTextWriter xmlWriter = new XmlTextWriter(writer);
             // Add Error node
-            xmlWriter.WriteStartElement("Unknown Error");
+            xmlWriter.WriteStartElement("UnknownError");
             xmlWriter.WriteAttributeString("Message", sMessage);
             xmlWriter.WriteEndElement();
             return writer.ToString();
         }
 
         /// <summary>
-        /// Reads HResult through non-public reflection; if no such property is found, the code
+        /// Reads HResult through reflection, public or not; if no such property is found, the code
         /// stays 0.
         /// </summary>
         protected string _FormatErrorString(Exception e)
         {
             int errorCode = 0;
 
-            PropertyInfo[] properties = e.GetType().GetProperties(BindingFlags.Instance | BindingFlags.NonPublic);
+            PropertyInfo[] properties = e.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 
             foreach (PropertyInfo p in properties)
             {
