@@ -1,5 +1,9 @@
 using System.Xml;
 using abMessageTargetBase;
+using ABBusinessLayer;
+using Sage.Security;
+using tsAuthInterfaces;
+using tsObjectFactory;
 using Sage.Messaging;
 using Xunit;
 
@@ -27,5 +31,37 @@ public class ReceiveMessageTests
     {
         string descriptor = "<Message MessageId=\"GetContacts\"><LibraryLicense Name=\"AddressBookTarget\" ID=\"00000000-0000-0000-0000-000000000000\"/></Message>";
         Assert.Equal("-30012", Answer(descriptor).GetAttribute("Code"));
+    }
+
+    [Fact]
+    public void ConnectRegistersWithTheFactoryAndTheSecurityManager()
+    {
+        TestTarget target = new TestTarget();
+        FactoryClass factory = new FactoryClass();
+        SecurityClass security = new SecurityClass();
+        target.SetFactoryManager(factory);
+        target.SetSecurityManager(security);
+
+        Assert.Equal("", target.Connect());
+        Assert.False(string.IsNullOrEmpty(factory.DeveloperID));
+        Assert.Equal(StringEncoder.EncodeKey(factory.DeveloperID), security.ClientID);
+        Assert.False(string.IsNullOrEmpty(((IABInitializer)factory.Initializers[target.InitializerProgId]).Client));
+    }
+
+    private class PlainSecurity : ISecurity
+    {
+    }
+
+    [Fact]
+    public void ConnectWithoutAClientIdAnswersAnError()
+    {
+        TestTarget target = new TestTarget();
+        target.SetFactoryManager(new FactoryClass());
+        target.SetSecurityManager(new PlainSecurity());
+
+        XmlDocument doc = new XmlDocument();
+        doc.LoadXml(target.Connect());
+        Assert.Equal("failed", ((XmlElement)doc.SelectSingleNode("/MessageResponses/MessageResponse")).GetAttribute("Status"));
+        Assert.NotNull(doc.SelectSingleNode("/MessageResponses/MessageResponse/Error"));
     }
 }

@@ -27,4 +27,16 @@ public class ResponseTests
         Assert.Equal(unchecked((int)0x80004005).ToString(), error.GetAttribute("Code"));
         Assert.Equal("Failed", error.GetAttribute("Message"));
     }
+
+    [Fact]
+    public void SuccessResponseWrapsTheRootElement()
+    {
+        string response = new TestTarget().Succeed("<?xml version=\"1.0\"?><Result>ok</Result>");
+        Assert.DoesNotContain("<?xml", response);
+        XmlElement root = Parse(response);
+        Assert.Equal("MessageResponse", root.Name);
+        Assert.Equal("TestTarget", root.GetAttribute("TargetId"));
+        Assert.Equal("succeeded", root.GetAttribute("Status"));
+        Assert.Equal("<Result>ok</Result>", root.InnerXml);
+    }
 }
