@@ -1,10 +1,10 @@
 using System.Xml;
 using abMessageTargetBase;
 using ABBusinessLayer;
+using Sage.Messaging;
 using Sage.Security;
 using tsAuthInterfaces;
 using tsObjectFactory;
-using Sage.Messaging;
 using Xunit;
 
 public class ReceiveMessageTests
