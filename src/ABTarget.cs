@@ -490,18 +490,18 @@ namespace abMessageTargetBase
             {
                 return _CreateErrorResponse(_FormatErrorString(ERROR_INVALID_OR_MISSING_FILTER_DATA, "Invalid or missing filter data."));
             }
-            _AddFilterToCollection(filterCollection, FilterItemJoinType.ejtNone, abTYPE, FilterOperation.ftEqualTo, contactType);
-            // The three items are evaluated in the order they are added, as Type, then AND Name,
-            // then OR SortAs, so how AND and OR group depends on the filter engine.
-            _AddFilterToCollection(filterCollection, FilterItemJoinType.ejtAnd, abNAME, FilterOperation.ftEqualTo, name);
+            // The three items are evaluated in the order they are added, as Name, then OR SortAs,
+            // then AND Type, so only contacts of this type are returned.
+            _AddFilterToCollection(filterCollection, FilterItemJoinType.ejtNone, abNAME, FilterOperation.ftEqualTo, name);
             _AddFilterToCollection(filterCollection, FilterItemJoinType.ejtOr, abSORT_AS, FilterOperation.ftEqualTo, name);
+            _AddFilterToCollection(filterCollection, FilterItemJoinType.ejtAnd, abTYPE, FilterOperation.ftEqualTo, contactType);
             return "";
         }
 
         protected string _CreateFilterActiveCompaniesAndPersons(FilterItemCollection collection)
         {
-            // Companies OR persons, then AND active; the grouping of the last term likewise
-            // depends on how the filter engine orders AND and OR.
+            // Companies OR persons, then AND active; evaluated in the order they are added, the
+            // last term applies to both types.
             _AddFilterToCollection(collection, FilterItemJoinType.ejtNone, abTYPE, FilterOperation.ftEqualTo, ContactTypeEnum.cteCompany);
             _AddFilterToCollection(collection, FilterItemJoinType.ejtOr, abTYPE, FilterOperation.ftEqualTo, ContactTypeEnum.ctePerson);
             _AddFilterToCollection(collection, FilterItemJoinType.ejtAnd, abIS_INACTIVE, FilterOperation.ftEqualTo, false);

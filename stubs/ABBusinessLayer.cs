@@ -114,23 +114,20 @@ namespace ABBusinessLayer
         }
 
         /// <summary>
-        /// Each item compares the property named PropertyName with Value. An ejtOr item joins the
-        /// group of the item before it, any other starts a new group, and a contact passes when
-        /// each group has a true item.
+        /// Each item compares the property named PropertyName with Value, and the items are
+        /// evaluated in the order they are added: an ejtOr item ORs its match with the result so
+        /// far, any other item ANDs it.
         /// </summary>
         private bool Passes(ContactClass contact)
         {
-            List<List<bool>> groups = new List<List<bool>>();
+            bool passes = true;
             foreach (FilterItem item in Filter ?? new FilterItemCollectionClass())
             {
-                if (item.JoinType != FilterItemJoinType.ejtOr || groups.Count == 0)
-                {
-                    groups.Add(new List<bool>());
-                }
                 object value = contact.GetType().GetProperty(item.PropertyName).GetValue(contact);
-                groups[groups.Count - 1].Add(Equals(value, item.Value));
+                bool match = Equals(value, item.Value);
+                passes = item.JoinType == FilterItemJoinType.ejtOr ? passes || match : passes && match;
             }
-            return groups.All(g => g.Contains(true));
+            return passes;
         }
 
         private class ContactIterator : IPersistentObjectIterator
