@@ -610,8 +610,10 @@ namespace abMessageTargetBase
             // The resource name is the namespace plus the file name, so each stylesheet has to be
             // embedded under that exact name. A missing resource gives a null stream and the
             // reader constructor throws.
-            StreamReader reader = new System.IO.StreamReader(thisExe.GetManifestResourceStream("abMessageTargetBase." + styleSheetName));
-            return reader.ReadToEnd();
+            using (StreamReader reader = new System.IO.StreamReader(thisExe.GetManifestResourceStream("abMessageTargetBase." + styleSheetName)))
+            {
+                return reader.ReadToEnd();
+            }
         }
 
         /// <summary>
