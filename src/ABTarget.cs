@@ -126,16 +126,12 @@ namespace abMessageTargetBase
                     if (pUnkObj.GetType() == typeof(System.Int64))
                     {
                         // its a 64 bit integer, so unbox and convert it to a IntPtr
-                        long unboxed = (long)pUnkObj;
-                        IntPtr newVal = new System.IntPtr(unboxed);
-                        parentHandle = newVal;
+                        parentHandle = new System.IntPtr((long)pUnkObj);
                     }
                     else if (pUnkObj.GetType() == typeof(System.Int32))
                     {
                         // its a 32 bit integer, so unbox and convert it to an IntPtr
-                        int unboxed = (int)pUnkObj;
-                        IntPtr newVal = new System.IntPtr(unboxed);
-                        parentHandle = newVal;
+                        parentHandle = new System.IntPtr((int)pUnkObj);
                     }
                     else
                     {
@@ -208,14 +204,14 @@ namespace abMessageTargetBase
             string retval = "";
             try
             {
-                ((tsObjectFactory.IObjectFactory)factoryManager).DeveloperID = TIMBERLINE_DEV_ID;
+                factoryManager.DeveloperID = TIMBERLINE_DEV_ID;
                 // This cast assumes the security manager also implements IClientID; if it does
                 // not, the cast throws and the exception turns into an error response.
                 IClientID clientID = (IClientID)securityManager;
                 clientID.ClientID = Sage.Security.StringEncoder.EncodeKey(TIMBERLINE_DEV_ID);
 
                 tsFactoryManager.IFactoryManager fm = (tsFactoryManager.IFactoryManager)factoryManager;
-                ABBusinessLayer.IABInitializer abInit = (ABBusinessLayer.IABInitializer)((tsObjectFactory.IObjectFactory)factoryManager).CreateObjectEx(typeof(ABInitializerClass).GUID, typeof(ABBusinessLayer.IABInitializer).GUID);
+                ABBusinessLayer.IABInitializer abInit = (ABBusinessLayer.IABInitializer)factoryManager.CreateObjectEx(typeof(ABInitializerClass).GUID, typeof(ABBusinessLayer.IABInitializer).GUID);
                 abInit.Client = PE_APPL_GUID;
                 fm.AddInitializer(PROG_ID_AB_GLOBALINITIALIZER, (tsFactoryManager.IObjectInitializer)abInit);
             }
@@ -447,7 +443,7 @@ namespace abMessageTargetBase
 
                 try
                 {
-                    person.Load((object)contactID);
+                    person.Load(contactID);
                     result += ttoxml.PersonToXML(person, _GetStyleSheet(STYLE_SHEET_PERSONTOHIERARCHY));
                 }
                 catch
@@ -459,7 +455,7 @@ namespace abMessageTargetBase
                     problem = false;
                     try
                     {
-                        company.Load((object)contactID);
+                        company.Load(contactID);
                         result += ttoxml.CompanyToXML(company, _GetStyleSheet(STYLE_SHEET_COMPANYTOHIERARCHY));
                     }
                     catch
@@ -605,8 +601,7 @@ namespace abMessageTargetBase
 
         protected string _GetStyleSheet(string styleSheetName)
         {
-            Assembly thisExe;
-            thisExe = System.Reflection.Assembly.GetExecutingAssembly();
+            Assembly thisExe = System.Reflection.Assembly.GetExecutingAssembly();
             // The resource name is the namespace plus the file name, so each stylesheet has to be
             // embedded under that exact name. A missing resource gives a null stream and the
             // reader constructor throws.
