@@ -619,7 +619,7 @@ namespace abMessageTargetBase
         {
             FilterItemCollection filters = new FilterItemCollectionClass();
             FilterItem filterItem = new FilterItemClass();
-            filterItem.PropertyName = "Type";
+            filterItem.PropertyName = abTYPE;
             filterItem.Operation = FilterOperation.ftEqualTo;
             filterItem.Value = ct;
 
