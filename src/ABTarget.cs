@@ -307,7 +307,7 @@ namespace abMessageTargetBase
             illegalStockViews.Sort();
 
             bool haveView = false;
-            string errorStart = "";
+            string errorResponse = "";
             XmlDocument xFilterInfo = new XmlDocument();
             xFilterInfo.XmlResolver = null;
             xFilterInfo.LoadXml(filterInfoXML);
@@ -357,7 +357,7 @@ namespace abMessageTargetBase
                         }
                         else
                         {
-                            errorStart = _CreateErrorResponse(_FormatErrorString(ERROR_INVALID_FILTEREDVIEW_TYPE, "Invalid filtered view type."));
+                            errorResponse = _CreateErrorResponse(_FormatErrorString(ERROR_INVALID_FILTEREDVIEW_TYPE, "Invalid filtered view type."));
                         }
                     }
                     else if (viewNode.Name == STOCKVIEW)
@@ -370,7 +370,7 @@ namespace abMessageTargetBase
                         }
                         else
                         {
-                            errorStart = _CreateErrorResponse(_FormatErrorString(ERROR_INVALID_STOCKVIEW_TYPE, "Invalid stock view type."));
+                            errorResponse = _CreateErrorResponse(_FormatErrorString(ERROR_INVALID_STOCKVIEW_TYPE, "Invalid stock view type."));
                         }
                     }
                 }
@@ -378,11 +378,11 @@ namespace abMessageTargetBase
 
             // haveView false with no error recorded means the views held no FilteredView or
             // StockView nodes at all.
-            if (!haveView && errorStart.Length == 0)
+            if (!haveView && errorResponse.Length == 0)
             {
-                errorStart = _CreateErrorResponse(_FormatErrorString(ERROR_INVALID_VIEW_SPECIFICATION, "No valid view specified."));
+                errorResponse = _CreateErrorResponse(_FormatErrorString(ERROR_INVALID_VIEW_SPECIFICATION, "No valid view specified."));
             }
-            return errorStart;
+            return errorResponse;
         }
 
         /// <summary>
@@ -601,11 +601,11 @@ namespace abMessageTargetBase
 
         protected string _GetStyleSheet(string styleSheetName)
         {
-            Assembly thisExe = System.Reflection.Assembly.GetExecutingAssembly();
+            Assembly thisAssembly = System.Reflection.Assembly.GetExecutingAssembly();
             // The resource name is the namespace plus the file name, so each stylesheet has to be
             // embedded under that exact name. A missing resource gives a null stream and the
             // reader constructor throws.
-            using (StreamReader reader = new System.IO.StreamReader(thisExe.GetManifestResourceStream("abMessageTargetBase." + styleSheetName)))
+            using (StreamReader reader = new System.IO.StreamReader(thisAssembly.GetManifestResourceStream("abMessageTargetBase." + styleSheetName)))
             {
                 return reader.ReadToEnd();
             }
